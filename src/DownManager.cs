@@ -20,7 +20,7 @@ public class DownManager : MonoBehaviour
     }
     public ProgressBarApplicator Bar()
     {
-        return GetComponent<ProgressBarApplicator>();
+        return transform.GetChild(4).GetComponent<ProgressBarApplicator>();
     }
     public Text Progress()
     {

@@ -22,6 +22,9 @@ public class Download_Manager : MonoBehaviour
     public string[] URL;
     public string[] JeuxDispo;
 
+    // Address of the download server
+    public string Serveur = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/";
+
     // Save the icons on the download server
     Sprite[] Img;
 
@@ -115,7 +118,7 @@ public class Download_Manager : MonoBehaviour
     public System.Collections.IEnumerator GetGamesList()
     {
         // Gets the list of games
-        string url = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/Jeux/Index/" + GetOSType().Replace(" ", "%20");
+        string url = Serveur + "Jeux/Index/" + GetOSType().Replace(" ", "%20");
         WWW listRequest = new WWW(url);
 
         yield return listRequest;
@@ -153,7 +156,7 @@ public class Download_Manager : MonoBehaviour
             changeGame.DM = gameObject.GetComponent<Download_Manager>();
             changeGame.transform.GetChild(0).GetComponent<Text>().text = JeuxDispo[index];
 
-            string iconUrl = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/Asset/Image/Icon/" + NameWithout(JeuxDispo[index]).Replace(" ", "%20") + ".png";
+            string iconUrl = Serveur + "Asset/Image/Icon/" + NameWithout(JeuxDispo[index]).Replace(" ", "%20") + ".png";
             string iconPath = iconFolder + NameWithout(JeuxDispo[index]) + ".png";
             Texture2D iconTexture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
 
@@ -259,7 +262,7 @@ public class Download_Manager : MonoBehaviour
         screenPlayers[1].Frame = 0;
 
         desciption.text = "";
-        string sheetUrl = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/Jeux/" + NameWithout(LangueAPI.LangGet()) + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
+        string sheetUrl = Serveur + "Jeux/" + NameWithout(LangueAPI.LangGet()) + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
         WWW sheetRequest = new WWW(sheetUrl);
         yield return sheetRequest;
 
@@ -320,7 +323,7 @@ public class Download_Manager : MonoBehaviour
     public System.Collections.IEnumerator LinkRecup()
     {
         version.options = new System.Collections.Generic.List<Dropdown.OptionData>();
-        string linkUrl = "https://raw.githubusercontent.com/elveZa/elveZaLauncher/master/Download/" + GetOSType().Replace(" ", "%20") + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
+        string linkUrl = Serveur + "Download/" + GetOSType().Replace(" ", "%20") + "/" + NameWithout(JeuxDispo[GameNumber]).Replace(" ", "%20");
         WWW linkRequest = new WWW(linkUrl);
         yield return linkRequest;
 

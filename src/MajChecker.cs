@@ -10,10 +10,11 @@ public class MajChecker : MonoBehaviour
     public Sprite img;
     public string DownURL;
     public Download_Manager DownloadManager;
+    public string Serveur = "https://updates.example/launcher/master/";
     public IEnumerator Start()
     {
         MajDispoPanel.SetActive(false);
-        string DownloadListUrl = "https://updates.example/launcher/master/Download/" + Download_Manager.GetOSType().Replace(" ", "%20") + "/elveZa%20Launcher"; // The URL is the URL to the website that contains the text we want to get.
+        string DownloadListUrl = Serveur + "Download/" + Download_Manager.GetOSType().Replace(" ", "%20") + "/elveZa%20Launcher"; // The URL is the URL to the website that contains the text we want to get.
         WWW ListRequest = new WWW(DownloadListUrl);             // We start a connection to the URL to get the required website.
         print(DownloadListUrl);
         yield return ListRequest;                 // Wait until the connection to the page is established and the data is recieved.
@@ -25,8 +26,8 @@ public class MajChecker : MonoBehaviour
             {
                 string[] ListLines = ListText.Split(new[] { "\n" }, System.StringSplitOptions.None);
                 string[] ListParts = ListLines[0].Split(new[] { "[" }, System.StringSplitOptions.None);
-                ver = ListParts[0]; DownURL = ListParts[1].Replace("]", "");
-                string IconUrl = "https://updates.example/launcher/master/Asset/Image/Icon/elveZa%20Launcher.png";
+                ver = ListParts[0].Replace(" ", ""); DownURL = ListParts[1].Replace("]", "");
+                string IconUrl = Serveur + "Asset/Image/Icon/elveZa%20Launcher.png";
 
 
 
