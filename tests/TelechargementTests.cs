@@ -67,6 +67,16 @@ public class TelechargementTests : Banc
         Assert.Equal("1.1\n", File.ReadAllText(Path.Combine(Application.dossier, "version.txt")));
     }
 
+    [Fact]
+    public void LeLanceurAJourNeProposeRien()
+    {
+        Application.version = "1.1";
+        Scene suivante = Redemarrer();
+        MajChecker majChecker = suivante.Racines[0].GetComponent<MajChecker>();
+        Attendre(() => majChecker.img != null);
+        Assert.False(majChecker.MajDispoPanel.activeSelf);
+    }
+
     // The folder dialog, closed from a Windows Forms timer that runs inside its modal loop.
     static void RepondreAuDialogue(bool ok)
     {
