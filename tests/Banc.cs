@@ -93,12 +93,18 @@ public abstract class Banc : IDisposable
         Attendre(() => Affiche("Connecte"));
     }
 
-    // Logged in, the game list loaded and the sheet of game N open.
-    protected void OuvrirLaFiche(int numero)
+    // Logged in and the game list loaded, the last icon included.
+    protected void OuvrirLaListe()
     {
         Connecter();
         Faire("click BoutonListe");
         Attendre(() => Affiche("Jeu 1") && Trouver<Transform>("Jeu 1").GetChild(1).GetComponent<UnityEngine.UI.Image>().sprite != null);
+    }
+
+    // The sheet of game N open.
+    protected void OuvrirLaFiche(int numero)
+    {
+        OuvrirLaListe();
         Faire("click Jeu " + numero);
         Attendre(() => Trouver<UnityEngine.UI.Dropdown>("Version").options.Count == 2 && Trouver<UnityEngine.UI.Image>("Capture2").sprite.rect.width == 320);
     }

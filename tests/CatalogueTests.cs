@@ -14,9 +14,7 @@ public class CatalogueTests : Banc
     [Fact]
     public void LaListeMontreLesJeuxDuCatalogue()
     {
-        Connecter();
-        Faire("click BoutonListe");
-        Attendre(() => Affiche("Jeu 1") && Trouver<Transform>("Jeu 1").GetChild(1).GetComponent<Image>().sprite != null);
+        OuvrirLaListe();
         Assert.Equal(2, Trouver<Transform>("Jeux").childCount);
         Assert.Equal(new[] { "Labyrinthe", "Fusée" }, new[] { 0, 1 }.Select(i => Trouver<Transform>("Jeu " + i).GetChild(0).GetComponent<Text>().text));
         Assert.Equal(64, Trouver<Transform>("Jeu 1").GetChild(1).GetComponent<Image>().sprite.rect.width);
