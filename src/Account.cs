@@ -92,7 +92,7 @@ public class Account : MonoBehaviour {
         Chargement.SetActive(true);
         GIF.Frame = 1;
         GIF.Frame = 0;
-        WWW query = new WWW(URL + "connect.php?mdp="+Uri.EscapeDataString(MdP) +"&id="+Uri.EscapeDataString(Mail) + "&hash="+ hashed.ToString().ToLower());
+        WWW query = new WWW(URL + "connect.php", Encoding.UTF8.GetBytes("mdp="+Uri.EscapeDataString(MdP) +"&id="+Uri.EscapeDataString(Mail) + "&hash="+ hashed.ToString().ToLower()));
         yield return query;
         string textquery = query.text;
         if(textquery.Contains("Connection succesful !"))
@@ -242,9 +242,9 @@ public class Account : MonoBehaviour {
             }
             if (validname == true && validbirthday == true && validusername == true)
             {
-                string URL2 = URL + "create.php?mail=" + Uri.EscapeDataString(Mail) + "&username=" + Uri.EscapeDataString(UserName) + "&mdp=" + Uri.EscapeDataString(MdP) + "&name=" + Uri.EscapeDataString(Name) + "&birth=" + Uri.EscapeDataString(Birthday);
-                URL2 = URL2.Replace(" ", "%20");
-                StartCoroutine(Inscription(URL2));
+                string Donnees = "mail=" + Uri.EscapeDataString(Mail) + "&username=" + Uri.EscapeDataString(UserName) + "&mdp=" + Uri.EscapeDataString(MdP) + "&name=" + Uri.EscapeDataString(Name) + "&birth=" + Uri.EscapeDataString(Birthday);
+                Donnees = Donnees.Replace(" ", "%20");
+                StartCoroutine(Inscription(URL + "create.php", Donnees));
             }
             else if (validname == true && validusername == true)
             {
@@ -283,12 +283,12 @@ public class Account : MonoBehaviour {
             }
         }
     }
-    public IEnumerator Inscription(string Url)
+    public IEnumerator Inscription(string Url, string Donnees)
     {
         Chargement.SetActive(true);
         GIF.Frame = 1;
         GIF.Frame = 0;
-        WWW query = new WWW(Url);
+        WWW query = new WWW(Url, Encoding.UTF8.GetBytes(Donnees));
         yield return query;
         Chargement.SetActive(false);
         string textquery = query.text;

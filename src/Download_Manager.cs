@@ -277,6 +277,8 @@ public class Download_Manager : MonoBehaviour
             string screenShotFolder = "";
             screenShotFolder = Application.dataPath + "/../Asset/Image/ScreenShot/";
             int screenShotCount = sheetLines.Length - 2;
+            if (sheetLines[sheetLines.Length - 1] == "")
+                screenShotCount--;
             _ScreenShot = new Sprite[screenShotCount];
             _ScreenShotName = new string[screenShotCount];
             for (int screenShotIndex = 0; screenShotIndex < screenShotCount; screenShotIndex++)
@@ -387,6 +389,7 @@ public class Download_Manager : MonoBehaviour
                 GameNumber = NewName;
                 icon.sprite = Img[GameNumber];
                 titre.text = JeuxDispo[GameNumber];
+                StopAllCoroutines();
                 StartCoroutine(FicheRecup());
                 StartCoroutine(LinkRecup());
             }
@@ -436,7 +439,7 @@ public class Download_Manager : MonoBehaviour
     }
     public void OpenScreenShot(int number)
     {
-        if (_ScreenShot != null)
+        if (_ScreenShot != null && number < _ScreenShot.Length)
         {
             if (_ScreenShot[number] != null & _ScreenShotName[number] != "")
                 SS.PleinEcran(_ScreenShot[number], _ScreenShotName[number]);

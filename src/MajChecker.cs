@@ -55,6 +55,7 @@ public class MajChecker : MonoBehaviour
     public void StartUpdate()
     {
         string DownloadLocation = "C:\\Games\\elveZa\\elveZa Launcher\\Download\\elveZa Launcher";
+        System.IO.Directory.CreateDirectory(DownloadLocation);
         string location = DownloadLocation + "\\elveZa Launcher v" + ver + ".zip";
         string Destination = Application.dataPath.Replace("elveZa Launcher_Data", "");
         GetComponent<UpdateDownloader>().StartDownloadFile(DownURL, location, ver, "elveZa Launcher", Destination, img);

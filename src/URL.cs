@@ -25,6 +25,6 @@ public class URL : MonoBehaviour
     }
     public void Mail(string Mail, string Object, string Contenu)
     {
-        Application.OpenURL("mailto: " + Mail + " ? subject = " + Object + "& body = " + Contenu);
+        Application.OpenURL("mailto:" + Mail + "?subject=" + System.Uri.EscapeDataString(Object) + "&body=" + System.Uri.EscapeDataString(Contenu));
     }
 }

@@ -62,8 +62,8 @@ public class UpdateDownloader : MonoBehaviour
 
     public bool StartDownloadFile(string urlAddress, string location, string version, string name, string repertory, Sprite image = null)
     {
-        print(!NoDown.activeInHierarchy);
-        if (!NoDown.activeInHierarchy)
+        print(NoDown.activeSelf);
+        if (NoDown.activeSelf)
         {
             Titre[0].text = name;
             MAJVersion[0].text = version;
@@ -118,7 +118,7 @@ public class UpdateDownloader : MonoBehaviour
                 File.Delete(location);
             sw[0].Start();
             try { webClient[0].DownloadFileAsync(Url, location); }
-            catch (System.Exception exc) { print(exc.Message); }
+            catch (System.Exception exc) { print(exc.Message); sw[0].Reset(); ac = true; }
         }
     }
     void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
@@ -152,6 +152,7 @@ public class UpdateDownloader : MonoBehaviour
                 Debug.LogWarning("Téléchargement Annulé");
             else
                 Debug.LogError("Téléchargement Echoué");
+            StopDownloading[0] = false;
         }
         else
         {

@@ -26,7 +26,7 @@ public class SceneTests : Banc
     public void LesLiensEtLeMail()
     {
         Faire("type Destinataire contact@exemple.fr", "type Objet Bonjour", "type Message Une question", "click Site");
-        Assert.Contains("OpenURL : mailto: contact@exemple.fr ? subject = Bonjour& body = Une question", console.ToString());
+        Assert.Contains("OpenURL : mailto:contact@exemple.fr?subject=Bonjour&body=Une%20question", console.ToString());
         Assert.Contains("OpenURL : http://127.0.0.1:", console.ToString());
     }
 

@@ -61,8 +61,9 @@ public class TelechargementTests : Banc
     [Fact]
     public void LaMiseAJourDuLanceur()
     {
+        Connecter();
         Attendre(() => Affiche("MiseAJour"));
-        Faire("click MettreAJour");
+        Faire("click BoutonTelechargements", "click MettreAJour");
         Attendre(() => File.Exists(Path.Combine(Application.dossier, "version.txt")));
         Assert.Equal("1.1\n", File.ReadAllText(Path.Combine(Application.dossier, "version.txt")));
     }

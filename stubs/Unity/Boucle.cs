@@ -33,6 +33,7 @@ namespace UnityEngine
             public IEnumerator corps;
             public Func<bool> prete;
             public int image;
+            public MonoBehaviour script;
         }
 
         class Contexte : SynchronizationContext
@@ -106,11 +107,16 @@ namespace UnityEngine
                     Appeler(script, "Start");
         }
 
-        internal static void Lancer(IEnumerator corps)
+        internal static void Lancer(IEnumerator corps, MonoBehaviour script)
         {
-            Routine routine = new Routine { corps = corps };
+            Routine routine = new Routine { corps = corps, script = script };
             if (Avancer(routine))
                 routines.Add(routine);
+        }
+
+        internal static void Arreter(MonoBehaviour script)
+        {
+            routines.RemoveAll(routine => routine.script == script);
         }
 
         public static void Proteger(Action action)
@@ -139,7 +145,7 @@ namespace UnityEngine
                 {
                     IEnumerator corps = methode.Invoke(script, null) as IEnumerator;
                     if (corps != null)
-                        Lancer(corps);
+                        Lancer(corps, script);
                 });
         }
 

@@ -161,7 +161,12 @@ namespace UnityEngine
     {
         public void StartCoroutine(IEnumerator routine)
         {
-            Boucle.Lancer(routine);
+            Boucle.Lancer(routine, this);
+        }
+
+        public void StopAllCoroutines()
+        {
+            Boucle.Arreter(this);
         }
 
         public static void print(object message)

@@ -144,15 +144,28 @@ namespace UnityEngine
         byte[] octets = new byte[0];
         volatile bool fini;
 
-        // The body is kept even for an error status, as the content host's "404: Not Found".
-        public WWW(string url)
+        public WWW(string url) : this(url, null)
+        {
+        }
+
+        // With postData, a form POST. The body is kept even for an error status, as the content
+        // host's "404: Not Found".
+        public WWW(string url, byte[] postData)
         {
             new Thread(() =>
             {
                 try
                 {
                     using (WebClient client = new WebClient())
-                        octets = client.DownloadData(url);
+                    {
+                        if (postData == null)
+                            octets = client.DownloadData(url);
+                        else
+                        {
+                            client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                            octets = client.UploadData(url, postData);
+                        }
+                    }
                 }
                 catch (WebException e)
                 {

@@ -2,9 +2,9 @@
 // Stand-in for the account server's sign-in: checks the password, or with hash=true its SHA-384
 // hex as Account.Hash computes it, and answers as Account.Connection reads.
 require __DIR__ . '/comptes.php';
-$mdp = $_GET['mdp'] ?? '';
-$compte = compte($fichier, $_GET['id'] ?? '');
-if ($compte === null || !hash_equals($compte[1], ($_GET['hash'] ?? '') === 'true' ? $mdp : hash('sha384', $mdp))) {
+$mdp = $_POST['mdp'] ?? '';
+$compte = compte($fichier, $_POST['id'] ?? '');
+if ($compte === null || !hash_equals($compte[1], ($_POST['hash'] ?? '') === 'true' ? $mdp : hash('sha384', $mdp))) {
     echo 'Adresse mail ou mot de passe incorrect';
 } else {
     $jeux = $compte[5] === '' ? '' : '<dd>' . str_replace(',', '<dd>', $compte[5]);
