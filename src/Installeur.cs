@@ -10,8 +10,8 @@ public class Installeur : MonoBehaviour
     UniZip Zip;
     public bool[] UnZip = new bool[3];
     ProgressBarApplicator[] Progress = new ProgressBarApplicator[3];
-    Image Sprite;
-    GameObject G3, G4;
+    Image Fill;
+    GameObject ProgressText, SpeedText;
     public Sprite Red, Blue;
     public Text[] chargement;
 
@@ -24,9 +24,9 @@ public class Installeur : MonoBehaviour
         Zip = GetComponent<UniZip>();
         GameObject PBar = MAJ.PBar()[0];
         Progress[0] = PBar.GetComponent<ProgressBarApplicator>();
-        Sprite = PBar.transform.GetChild(1).gameObject.GetComponent<Image>();
-        G3 = PBar.transform.GetChild(3).gameObject;
-        G4 = PBar.transform.GetChild(4).gameObject;
+        Fill = PBar.transform.GetChild(1).gameObject.GetComponent<Image>();
+        ProgressText = PBar.transform.GetChild(3).gameObject;
+        SpeedText = PBar.transform.GetChild(4).gameObject;
     }
 
     // Update is called once per frame
@@ -35,9 +35,9 @@ public class Installeur : MonoBehaviour
 
         if (UnZip[0] == true)
         {
-            Sprite.sprite = Red;
-            G3.SetActive(false);
-            G4.SetActive(false);
+            Fill.sprite = Red;
+            ProgressText.SetActive(false);
+            SpeedText.SetActive(false);
             chargement[0].enabled = true;
             {
                 Progress[0].Value = 100f / Zip.EntriesTotal * Zip.EntriesExtracted;
@@ -129,17 +129,17 @@ public class Installeur : MonoBehaviour
 
     public bool IsArchive(string file,string[] compatible)
     {
-        string[] TExt = file.Split(new string[] { "." }, System.StringSplitOptions.None);
-        string FText = "." + TExt[TExt.Length - 1];
+        string[] Parts = file.Split(new string[] { "." }, System.StringSplitOptions.None);
+        string Extension = "." + Parts[Parts.Length - 1];
         if (compatible == null)
             compatible = new string[2] { ".zip", ".jar" };
-        bool is_ = false;
+        bool isArchive = false;
         for (int i = 0; i < compatible.Length; i++)
         {
-            if (FText == compatible[i])
-                is_ = true;
+            if (Extension == compatible[i])
+                isArchive = true;
         }
-        Debug.Log(is_);
-        return is_;
+        Debug.Log(isArchive);
+        return isArchive;
     }
 }
