@@ -7,7 +7,7 @@ public class GIFsPlayer : MonoBehaviour {
 
     public float Speed;
     public Sprite[] Frames;
-    private int a;
+    private int LastFrame;
     public int Frame = 0;
     public Image img;
 
@@ -34,10 +34,10 @@ public class GIFsPlayer : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        if (Frame != a)
+        if (Frame != LastFrame)
         {
             StartCoroutine(Anim());
         }
-        a = Frame;
+        LastFrame = Frame;
 	}
 }
