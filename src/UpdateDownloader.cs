@@ -18,7 +18,7 @@ public class UpdateDownloader : MonoBehaviour
     Text[] Progress = new Text[3], Speed = new Text[3];
     GameObject NoDown;
     Installeur Install;
-    bool ac;
+    bool DownloadEnded;
 
     readonly WebClient[] webClient = new WebClient[3];
     readonly Stopwatch[] sw = new[] { new Stopwatch(), new Stopwatch(), new Stopwatch() };
@@ -52,11 +52,11 @@ public class UpdateDownloader : MonoBehaviour
     {
         Progress[0].text = labelDownloaded[0];
         Speed[0].text = labelSpeed[0];
-        if (ac)
+        if (DownloadEnded)
         {
             NoDown.SetActive(true);
             DownBox[0].SetActive(false);
-            ac = false;
+            DownloadEnded = false;
         }
     }
 
@@ -73,10 +73,10 @@ public class UpdateDownloader : MonoBehaviour
             DownBox[0].SetActive(true);
             Location[0] = location;
             Repertory[0] = repertory;
-            GameObject C = PBar()[0];
-            C.transform.GetChild(1).gameObject.GetComponent<Image>().sprite = GetComponent<Installeur>().Blue;
-            C.transform.GetChild(3).gameObject.SetActive(true);
-            C.transform.GetChild(4).gameObject.SetActive(true);
+            GameObject BarObject = PBar()[0];
+            BarObject.transform.GetChild(1).gameObject.GetComponent<Image>().sprite = GetComponent<Installeur>().Blue;
+            BarObject.transform.GetChild(3).gameObject.SetActive(true);
+            BarObject.transform.GetChild(4).gameObject.SetActive(true);
             GetComponent<Installeur>().chargement[0].enabled = false;
             DownloadFile(urlAddress, location);
             return true;
@@ -118,29 +118,29 @@ public class UpdateDownloader : MonoBehaviour
                 File.Delete(location);
             sw[0].Start();
             try { webClient[0].DownloadFileAsync(Url, location); }
-            catch (System.Exception exc) { print(exc.Message); sw[0].Reset(); ac = true; }
+            catch (System.Exception exc) { print(exc.Message); sw[0].Reset(); DownloadEnded = true; }
         }
     }
     void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
     {
-        double bytesIn = double.Parse(e.BytesReceived.ToString());
-        double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
-        double percentage = System.Math.Round(e.BytesReceived / 1024d / sw[0].Elapsed.TotalSeconds, 1);
-        if (NbChiffreEntier(percentage) >= 0 & NbChiffreEntier(percentage) < 4)
+        double bytesIn = e.BytesReceived;
+        double totalBytes = e.TotalBytesToReceive;
+        double speed = System.Math.Round(e.BytesReceived / 1024d / sw[0].Elapsed.TotalSeconds, 1);
+        if (NbChiffreEntier(speed) >= 0 & NbChiffreEntier(speed) < 4)
         {
-            labelSpeed[0] = percentage + " kb/s";
+            labelSpeed[0] = speed + " kb/s";
         }
-        else if (NbChiffreEntier(percentage) >= 4) labelSpeed[0] = System.Math.Round(percentage / 1000, 1) + " mb/s";
+        else if (NbChiffreEntier(speed) >= 4) labelSpeed[0] = System.Math.Round(speed / 1000, 1) + " mb/s";
         Bar[0].Value = e.ProgressPercentage;
         labelDownloaded[0] = string.Format("{0} MB sur {1} MB", (bytesIn / 1024 / 1024).ToString("0.00"), (totalBytes / 1024 / 1024).ToString("0.00"));
     }
     int NbChiffreEntier(double d)
     {
         string S = d + "";
-        string[] i = null;
-        if (S.Contains(".")) i = S.Split(new[] { "." }, System.StringSplitOptions.None);
-        else i = new[] { S };
-        return i[0].Length;
+        string[] Parts = null;
+        if (S.Contains(".")) Parts = S.Split(new[] { "." }, System.StringSplitOptions.None);
+        else Parts = new[] { S };
+        return Parts[0].Length;
     }
     void Completed(object sender, AsyncCompletedEventArgs e)
     {
@@ -162,7 +162,7 @@ public class UpdateDownloader : MonoBehaviour
         labelSpeed[0] = "0 kb/s";
         labelDownloaded[0] = "0 MB sur 0 MB";
         Bar[0].Value = 0;
-        ac = true;
+        DownloadEnded = true;
     }
     public void StopDownload()
     {
