@@ -88,15 +88,15 @@ public class Download_Manager : MonoBehaviour
     }
     private void Update()
     {
-        GameObject GamePrefab = Liste.transform.GetChild(1).gameObject;
+        GameObject LoadingPanel = Liste.transform.GetChild(1).gameObject;
 
-        GamePrefab.SetActive(!isGettingGamesListFinished);
+        LoadingPanel.SetActive(!isGettingGamesListFinished);
         Liste.transform.GetChild(0).gameObject.SetActive(isGettingGamesListFinished);
 
         // Used GIF animations that only appear sometimes
         if (_Menu.NMenu != 2)
         {
-            GIFsPlayer Default = GamePrefab.transform.GetChild(0).gameObject.GetComponent<GIFsPlayer>();
+            GIFsPlayer Default = LoadingPanel.transform.GetChild(0).gameObject.GetComponent<GIFsPlayer>();
             Default.Frame = 1;
             Default.Frame = 0;
         }
@@ -139,8 +139,7 @@ public class Download_Manager : MonoBehaviour
 
         // Prepare the downloaded content
         Img = new Sprite[JeuxDispo.Length];
-        string iconFolder = "";
-        iconFolder = Application.dataPath + "/../Asset/Image/Icon/";
+        string iconFolder = Application.dataPath + "/../Asset/Image/Icon/";
 
         if (!Directory.Exists(iconFolder))
             Directory.CreateDirectory(iconFolder);
@@ -274,8 +273,7 @@ public class Download_Manager : MonoBehaviour
             string[] sheetLines = sheetText.Split(new string[] { "\n" }, System.StringSplitOptions.None);
             prix.text = sheetLines[0];
             desciption.text = LangueAPI.FormatString(sheetLines[1]);
-            string screenShotFolder = "";
-            screenShotFolder = Application.dataPath + "/../Asset/Image/ScreenShot/";
+            string screenShotFolder = Application.dataPath + "/../Asset/Image/ScreenShot/";
             int screenShotCount = sheetLines.Length - 2;
             if (sheetLines[sheetLines.Length - 1] == "")
                 screenShotCount--;
@@ -362,8 +360,7 @@ public class Download_Manager : MonoBehaviour
     public void StartDownload(Text input)
     {
         string output = input.text;
-        string path = "";
-        path = Application.dataPath + "/../Download/" + NameWithout(JeuxDispo[GameNumber]) + "/";
+        string path = Application.dataPath + "/../Download/" + NameWithout(JeuxDispo[GameNumber]) + "/";
         if (!Directory.Exists(path))
             Directory.CreateDirectory(path);
         string file = path + NameWithout(JeuxDispo[GameNumber]) + " v" + Version[version.value] + ".zip";
@@ -378,15 +375,15 @@ public class Download_Manager : MonoBehaviour
     public void StartPlay()
     {
         string exePath = "C:\\Games\\elveZa\\" + JeuxDispo[GameNumber] + "\\" + Version[version.value] + "\\" + JeuxDispo[GameNumber] + ".exe";
-        Process proc = System.Diagnostics.Process.Start(exePath);
+        Process.Start(exePath);
     }
-    public void ChangGame(int NewName)
+    public void ChangGame(int NewGameNumber)
     {
         if (isGettingGamesListFinished)
         {
-            if (NewName != GameNumber)
+            if (NewGameNumber != GameNumber)
             {
-                GameNumber = NewName;
+                GameNumber = NewGameNumber;
                 icon.sprite = Img[GameNumber];
                 titre.text = JeuxDispo[GameNumber];
                 StopAllCoroutines();
@@ -395,7 +392,7 @@ public class Download_Manager : MonoBehaviour
             }
             Account Acc = gameObject.GetComponent<Account>();
             bool Buy = false;
-            for (int i = 0; i < gameObject.GetComponent<Account>().Games.Length; i++)
+            for (int i = 0; i < Acc.Games.Length; i++)
             {
                 if (Acc.Games[i] == JeuxDispo[GameNumber] | Acc.Games[i] == NameWithout(JeuxDispo[GameNumber]))
                     Buy = true;
