@@ -164,8 +164,7 @@ public class Account : MonoBehaviour {
     }
     public void StartConnection()
     {
-        string mail = null, mdp = null;
-        StartCoroutine(Connection(mail, mdp,false));
+        StartCoroutine(Connection(null, null,false));
     }
     public void StartInscription(int Etape)
     {
@@ -321,8 +320,8 @@ public class Account : MonoBehaviour {
         if (File.Exists(path))
         {
             string line;
-            StreamReader Ecrir = new StreamReader(path);
-            while((line = Ecrir.ReadLine()) != null)
+            StreamReader Lecteur = new StreamReader(path);
+            while((line = Lecteur.ReadLine()) != null)
             {
                 if (line.Contains("1 = "))
                 {
@@ -333,7 +332,7 @@ public class Account : MonoBehaviour {
                     MdP = line.Replace("2 = ", "");
                 }
             }
-            Ecrir.Close();
+            Lecteur.Close();
             StartCoroutine(Connection(Mail, MdP,true));
         }
         return File.Exists(path);
