@@ -1,5 +1,5 @@
-// The start's scene: what the launcher's scene file would hold (shared/DESIGN.md), with the
-// links an inspector would set, and the typed commands that stand in for the mouse and keyboard.
+// The start's scene: what the launcher's scene file would hold, with the links an
+// inspector would set, and the typed commands that stand in for the mouse and keyboard.
 using System;
 using System.Collections.Generic;
 using System.Linq;
